@@ -856,7 +856,7 @@ public class GameResultsOverlayManager : BasicOverlayManager
                     }
                     else
                     {
-                        MenuManager.Instance.HideGameLoading();
+                        MenuManager.Instance.HideDataLoading();
                     }
                     break;
                 default:

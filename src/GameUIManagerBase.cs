@@ -125,8 +125,8 @@ public abstract class GameUIManagerBase : BasicControl
 		SingletonMonoBehaviour<GameAnalytics>.Instance.LogScreen (this.name);
 
 		// Chat is offered only when the player preference is on (default 1), the variant supports
-		// it and the opponent type is ranked above Computer in the enum.
-		if (PlayerPrefs.GetInt ("ShowChatPref", 1) == 1 && ChatSupported && GameModeManager.Instance.SelectedOpponentType > OpponentType.Computer) {
+		// it and the opponent type is ranked above AI in the enum.
+		if (PlayerPrefs.GetInt ("ShowChatPref", 1) == 1 && ChatSupported && GameModeManager.Instance.SelectedOpponentType > OpponentType.AI) {
 			ChatButton.SetActive (true);
 			
 			foreach (var tChatItem in SingletonMonoBehaviour<UserProfile>.Instance.ChatItems.chat_items) {

@@ -126,7 +126,7 @@ public class LeaderboardResultsPopupManager : BasicPopupManager
             _pos = _board.friend.pos.ToString();
         }
 
-        SocialShare.FBShareBrag(string.Format(I2.Loc.ScriptLocalization.Get("Sharing/Sharing_LeagueShareFBTitle"), _pos, _leaderboard), I2.Loc.ScriptLocalization.Get("Sharing/Sharing_LeagueShareFBDescription"), "league");
+        SocialShare.FBShareBrag(string.Format(I2.Loc.ScriptLocalization.Get("Sharing/Sharing_LeagueShareFBTitle"), _pos, _leaderboard), I2.Loc.ScriptLocalization.Get("Sharing/Sharing_LeagueShareFBDescription"), Utils.GetSharingURL("league"));
 
         MenuManager.Instance.ShowDataLoading(I2.Loc.ScriptLocalization.Get("Sharing/Sharing_Loading"));
         // The shortened link arrives later in ShareResponseHandler, which posts the share again
@@ -136,7 +136,7 @@ public class LeaderboardResultsPopupManager : BasicPopupManager
 
     private void ShareResponseHandler(Response response)
     {
-        MenuManager.Instance.HideGameLoading();
+        MenuManager.Instance.HideDataLoading();
         // On failure the long sharing URL is shared instead, so a share is still attempted.
         if (response.Error)
         {

@@ -183,7 +183,7 @@ public class LevelUpPopupManager : BasicPopupManager
 
     private void ShareResponseHandler(Response response)
     {
-        MenuManager.Instance.HideGameLoading();
+        MenuManager.Instance.HideDataLoading();
         if (response.Error)
         {
             SocialShare.FBShareBrag(I2.Loc.ScriptLocalization.Get("Sharing/Sharing_LevelShareFBTitle"), I2.Loc.ScriptLocalization.Get("Sharing/Sharing_LevelShareFBDescription"), Utils.GetSharingURL("level"));

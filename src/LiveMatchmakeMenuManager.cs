@@ -176,7 +176,7 @@ public class LiveMatchmakeMenuManager : BasicMenuManager
                     {
                         // Two players are in the room, so whichever entry does not carry the local
                         // profile's name is treated as the opponent.
-                        PhotonPlayer enemyPlayer = (PhotonNetwork.playerList[0].name == SingletonMonoBehaviour<UserProfile>.Instance.name ? PhotonNetwork.playerList[1] : PhotonNetwork.playerList[0]);
+                        PhotonPlayer enemyPlayer = (PhotonNetwork.playerList[0].name == SingletonMonoBehaviour<UserProfile>.Instance.Username ? PhotonNetwork.playerList[1] : PhotonNetwork.playerList[0]);
 
                         // The same player token on both sides means this account has matched
                         // against itself. Only the non-master client leaves and reconnects, so the
@@ -246,7 +246,7 @@ public class LiveMatchmakeMenuManager : BasicMenuManager
 
     void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
     {
-        Debug.Log("Player Joined: " + newPlayer.name + " - " + newPlayer.customProperties["UserId"]);
+        Debug.Log("Player Joined: " + newPlayer.name + " - " + newPlayer.customProperties["player_token"]);
     }
 
     string GetAnimatedDots()
@@ -522,7 +522,7 @@ public class LiveMatchmakeMenuManager : BasicMenuManager
         {
             // Any failure, whether transport or a non-zero error code, repeats the request for the
             // same opponent with no limit or delay.
-            PhotonPlayer enemyPlayer = PhotonNetwork.playerList[0].name == SingletonMonoBehaviour<UserProfile>.Instance.name ? PhotonNetwork.playerList[1] : PhotonNetwork.playerList[0];
+            PhotonPlayer enemyPlayer = PhotonNetwork.playerList[0].name == SingletonMonoBehaviour<UserProfile>.Instance.Username ? PhotonNetwork.playerList[1] : PhotonNetwork.playerList[0];
             StartCoroutine(NetworkEngine.Instance.GetPlayerById(enemyPlayer.customProperties["player_token"].ToString(), GetPlayerbyIdResponseHandler));
             return;
         }

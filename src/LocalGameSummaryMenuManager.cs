@@ -85,7 +85,7 @@ public class LocalGameSummaryMenuManager : BasicMenuManager {
 
 	//==== event handlers
 	public void ChooseOpponent_OnClick() {
-		MenuManager.Instance.ShowPopup(OpponentPopup, modalPopup: true);
+		MenuManager.Instance.ShowPopup(OpponentPopup, true);
 
 		LeanTween.scale(OpponentMessage, Vector3.zero, 0.5f)
 		.setDelay(2)

@@ -39,18 +39,18 @@ public class LoginMenuManager : BasicMenuManager {
 	}
 	
 	public void LoginSydalor_OnClick() {
-		MenuManager.Instance.ShowPopup(LoginPopupPrefab, modalPopup: true);
+		MenuManager.Instance.ShowPopup(LoginPopupPrefab, true);
 	}
 	
 	public void PlayOffline_OnClick() {
-		SingletonMonoBehaviour<UserProfile>.Instance.Init(playOffline:true);
+		SingletonMonoBehaviour<UserProfile>.Instance.Init(true);
 	}
 
 
 	
 	private void UserLoggedInEventHandler()
 	{
-		MenuManager.Instance.GoHome(forceNewPage:true);
+		MenuManager.Instance.GoHome(true);
 	}
 	
 	private void UserLoginFailedEventHandler(string errorCode, string message)

@@ -67,7 +67,7 @@ public class ManageFriendsManager : BasicOverlayManager
 		ChatManager.friendListUpdated += FriendsUpdated;
 
 		// Requests a fresh list; FriendsUpdated rebuilds the cells when the update event fires.
-		ChatManager.Instance.GetFriendsList ();
+		ChatManager.Instance.GetFriendsList (true);
 
 		_friendCells = new List<FriendCell> ();
 

@@ -1120,3 +1120,599 @@ public class GetGamesResponse
     public ErrorResponse error { get; set; }
 } 
 #endregion
+
+#region [ INIT ]
+public class InitResponse
+{
+    public InitResponse()
+    {
+    }
+    public InitResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class InitResponseDetail
+{
+    public InitResponseDetail()
+    {
+    }
+    public string download_url { get; set; }
+    public string shop_version { get; set; }
+    /// <summary>
+    /// Shop JSON; an empty value keeps the shop already set.
+    /// </summary>
+    public string shop_config { get; set; }
+    public int nudge_time { get; set; }
+    public string server_version { get; set; }
+    public int hourly_coins_earned { get; set; }
+    public int ad_coins_earned { get; set; }
+    public string share_url { get; set; }
+    public int missed_turns { get; set; }
+    public int timeout_time { get; set; }
+    public string darts_tv_link { get; set; }
+    public AdsDetails ads { get; set; }
+    public LocationDetails location { get; set; }
+    /// <summary>
+    /// Base URL the client sends its later requests to, without a trailing slash.
+    /// </summary>
+    public string api_url { get; set; }
+    public List<CoinPack> coin_packs { get; set; }
+    public string version { get; set; }
+}
+
+public class CoinPack
+{
+    public CoinPack()
+    {
+    }
+    public string product_id { get; set; }
+    /// <summary>
+    /// Bonus coins as a percentage of the pack.
+    /// </summary>
+    public int extra_free { get; set; }
+    /// <summary>
+    /// 1 when buying the pack removes the ads.
+    /// </summary>
+    public int remove_ads { get; set; }
+}
+
+public class AdsDetails
+{
+    /// <summary>
+    /// The three placements are created up front so callers can set their values directly.
+    /// </summary>
+    public AdsDetails()
+    {
+        live = new AdsPlacementDetails();
+        social = new AdsPlacementDetails();
+        local = new AdsPlacementDetails();
+    }
+    public AdsPlacementDetails live { get; set; }
+    public AdsPlacementDetails social { get; set; }
+    public AdsPlacementDetails local { get; set; }
+}
+
+public class AdsPlacementDetails
+{
+    public AdsPlacementDetails()
+    {
+    }
+    public bool enabled { get; set; }
+    public int upper { get; set; }
+    public int lower { get; set; }
+}
+
+/// <summary>
+/// Venue flags; true shows the venue. local, speedys, graceland, rome and beijing are StandardPub,
+/// IrishPub, GracelandBar, Rome and Beijing.
+/// </summary>
+public class LocationDetails
+{
+    public LocationDetails()
+    {
+    }
+    public bool local { get; set; }
+    public bool speedys { get; set; }
+    public bool graceland { get; set; }
+    public bool rome { get; set; }
+    public bool beijing { get; set; }
+}
+
+public class OnlineDetails
+{
+    public OnlineDetails()
+    {
+    }
+    public int total_players { get; set; }
+    public int local { get; set; }
+    public int speedys { get; set; }
+    public int graceland { get; set; }
+    public int rome { get; set; }
+    public int beijing { get; set; }
+}
+#endregion
+
+#region [ HOME STATUS ]
+public class GetHomeStatusResponse
+{
+    public GetHomeStatusResponse()
+    {
+    }
+    public GetHomeStatusResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class GetHomeStatusResponseDetail
+{
+    public GetHomeStatusResponseDetail()
+    {
+    }
+    public int pending_turns { get; set; }
+    public int leaderboard_seconds_remaining { get; set; }
+    public OnlineDetails online { get; set; }
+    public LocationDetails location { get; set; }
+    /// <summary>
+    /// Result of a finished week, null when there is none to show.
+    /// </summary>
+    public LastBoard last_board { get; set; }
+    public PayoutDetails payout { get; set; }
+    public LeaderboardChangeDetails leaderboard { get; set; }
+}
+
+public class PayoutDetails
+{
+    public PayoutDetails()
+    {
+    }
+    public int count { get; set; }
+    /// <summary>
+    /// The player's total winnings once the payout is added.
+    /// </summary>
+    public int general_winnings { get; set; }
+    public int cash { get; set; }
+    public int xp { get; set; }
+}
+
+public class LastBoard
+{
+    public LastBoard()
+    {
+    }
+    public int prize { get; set; }
+    public int winnings { get; set; }
+    public LastBoardPosition world { get; set; }
+    public LastBoardPosition friend { get; set; }
+}
+
+public class LastBoardPosition
+{
+    public LastBoardPosition()
+    {
+    }
+    public int pos { get; set; }
+    public int prize { get; set; }
+    public int total { get; set; }
+}
+#endregion
+
+#region [ LEADERBOARD ]
+public class LeaderboardEntry
+{
+    public LeaderboardEntry()
+    {
+    }
+    public int position { get; set; }
+    public int old_position { get; set; }
+    public string username { get; set; }
+    public string fullname { get; set; }
+    public int xp { get; set; }
+    public int score { get; set; }
+    public string avatar_small { get; set; }
+    public string uuid { get; set; }
+}
+
+public class GetLeaderboardResponse
+{
+    public GetLeaderboardResponse()
+    {
+    }
+    public GetLeaderboardResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class GetLeaderboardResponseDetail
+{
+    public GetLeaderboardResponseDetail()
+    {
+    }
+    public int leaderboard_seconds_remaining { get; set; }
+    public LeaderboardItem friends { get; set; }
+    public LeaderboardItem world { get; set; }
+}
+
+public class LeaderboardItem
+{
+    public LeaderboardItem()
+    {
+    }
+    /// <summary>
+    /// Prizes for the first three places.
+    /// </summary>
+    public List<int> prizes { get; set; }
+    /// <summary>
+    /// The player's own row, null when the player has no score this week.
+    /// </summary>
+    public LeaderboardEntry player_board { get; set; }
+    public List<LeaderboardEntry> board { get; set; }
+}
+
+public class IncreaseScoreResponse
+{
+    public IncreaseScoreResponse()
+    {
+    }
+    public LeaderboardChangeDetails response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class LeaderboardChangeDetails
+{
+    public LeaderboardChangeDetails()
+    {
+    }
+    /// <summary>
+    /// 1 when the user has moved past the opponent.
+    /// </summary>
+    public int rank_change { get; set; }
+    public LeaderboardEntry user { get; set; }
+    public LeaderboardEntry opponent { get; set; }
+}
+#endregion
+
+#region [ USER ]
+public class LoginResponse
+{
+    public LoginResponse()
+    {
+    }
+    public LoginResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class LoginResponseDetail
+{
+    public LoginResponseDetail()
+    {
+    }
+    public UserDetails User { get; set; }
+    public bool newUser { get; set; }
+    public GeneralStatsDetails GeneralStats { get; set; }
+    public X01StatsDetails X01Stats { get; set; }
+    public ClockStatsDetails ClockStats { get; set; }
+    public CricketStatsDetails CricketStats { get; set; }
+}
+
+public class UserDetails
+{
+    public UserDetails()
+    {
+    }
+    public string id { get; set; }
+    public string uuid { get; set; }
+    public string username { get; set; }
+    public string placeholder_username { get; set; }
+    public string email { get; set; }
+    public string avatar { get; set; }
+    public string avatar_small { get; set; }
+    public string fullname { get; set; }
+    /// <summary>
+    /// The JSON values below are passed on as text.
+    /// </summary>
+    public string dart { get; set; }
+    public bool removed_ads { get; set; }
+    public bool notifications { get; set; }
+    public int last_collection { get; set; }
+    public bool new_user { get; set; }
+    public string owned_darts { get; set; }
+    public string chat_items { get; set; }
+    public string ai_profiles { get; set; }
+}
+
+/// <summary>
+/// The stats details carry the uploaded stats without their "general_", "x01_", "clock_" or
+/// "cricket_" prefix.
+/// </summary>
+public class GeneralStatsDetails
+{
+    public GeneralStatsDetails()
+    {
+    }
+    public int wins { get; set; }
+    public int losses { get; set; }
+    public int darts_thrown { get; set; }
+    public int current_streak { get; set; }
+    public int best_streak { get; set; }
+    public int winnings { get; set; }
+    public int xp { get; set; }
+    public int pp { get; set; }
+    public int balance { get; set; }
+}
+
+public class X01StatsDetails
+{
+    public X01StatsDetails()
+    {
+    }
+    public int wins { get; set; }
+    public int losses { get; set; }
+    public int darts_thrown { get; set; }
+    public int current_streak { get; set; }
+    public int best_streak { get; set; }
+    public int dart_score { get; set; }
+    public int checkouts_hit { get; set; }
+    public int checkouts_available { get; set; }
+    public int num_100s { get; set; }
+    public int num_140s { get; set; }
+    public int num_180s { get; set; }
+    public int highest_checkout { get; set; }
+    public int checkouts_100_plus { get; set; }
+    public int perfect_301 { get; set; }
+    public int perfect_501 { get; set; }
+}
+
+public class ClockStatsDetails
+{
+    public ClockStatsDetails()
+    {
+    }
+    public int wins { get; set; }
+    public int losses { get; set; }
+    public int darts_thrown { get; set; }
+    public int current_streak { get; set; }
+    public int best_streak { get; set; }
+    public int darts_on_target { get; set; }
+    public int perfect { get; set; }
+}
+
+public class CricketStatsDetails
+{
+    public CricketStatsDetails()
+    {
+    }
+    public int wins { get; set; }
+    public int losses { get; set; }
+    public int darts_thrown { get; set; }
+    public int current_streak { get; set; }
+    public int best_streak { get; set; }
+    public int marks_hit { get; set; }
+    public int five_marks_plus { get; set; }
+    public int nine_marks { get; set; }
+    public int perfect { get; set; }
+}
+
+public class UploadImageResponse
+{
+    public UploadImageResponse()
+    {
+    }
+    public UploadImageResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class UploadImageResponseDetail
+{
+    public UploadImageResponseDetail()
+    {
+    }
+    public string avatar { get; set; }
+    public string avatar_small { get; set; }
+}
+
+public class GetPlayerDetailsResponse
+{
+    public GetPlayerDetailsResponse()
+    {
+    }
+    public GetPlayerDetailsResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class GetPlayerDetailsResponseDetail
+{
+    public GetPlayerDetailsResponseDetail()
+    {
+    }
+    public OpponentProfileDetails User { get; set; }
+}
+
+/// <summary>
+/// Another player as the server shows them: public user fields, stats and the head-to-head score
+/// against the requesting player.
+/// </summary>
+public class OpponentProfileDetails
+{
+    public OpponentProfileDetails()
+    {
+    }
+    public UserDetails User { get; set; }
+    public GeneralStatsDetails GeneralStats { get; set; }
+    public X01StatsDetails X01Stats { get; set; }
+    public ClockStatsDetails ClockStats { get; set; }
+    public CricketStatsDetails CricketStats { get; set; }
+    public ScoresDetails Scores { get; set; }
+}
+
+public class ScoresDetails
+{
+    public ScoresDetails()
+    {
+    }
+    public int player { get; set; }
+    public int opponent { get; set; }
+}
+#endregion
+
+#region [ FRIEND DETAILS ]
+public class FriendDetails
+{
+    public FriendDetails()
+    {
+    }
+    /// <summary>
+    /// 1 Facebook friend, 2 friend, 3 request not yet accepted.
+    /// </summary>
+    public int status { get; set; }
+    /// <summary>
+    /// True when this player sent the request.
+    /// </summary>
+    public bool requester { get; set; }
+    public UserDetails User { get; set; }
+    public GeneralStatsDetails GeneralStats { get; set; }
+}
+
+public class InvitableFriends
+{
+    public InvitableFriends()
+    {
+    }
+    public string name { get; set; }
+    public string avatar { get; set; }
+    public string token { get; set; }
+}
+#endregion
+
+#region [ SOCIAL GAME DETAILS ]
+public class GetGamesResponseDetail
+{
+    public GetGamesResponseDetail()
+    {
+    }
+    public List<TurnsDetails> your_turns { get; set; }
+    public int their_turn_count { get; set; }
+    public int recent_players_count { get; set; }
+    public List<OpponentProfileDetails> user_profiles { get; set; }
+}
+
+public class GetTheirTurnsResponse
+{
+    public GetTheirTurnsResponse()
+    {
+    }
+    public GetTheirTurnsResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class GetTheirTurnsResponseDetail
+{
+    public GetTheirTurnsResponseDetail()
+    {
+    }
+    public List<TurnsDetails> their_turns { get; set; }
+    public List<OpponentProfileDetails> user_profiles { get; set; }
+}
+
+public class GetRecentPlayersResponse
+{
+    public GetRecentPlayersResponse()
+    {
+    }
+    public GetRecentPlayersResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class GetRecentPlayersResponseDetail
+{
+    public GetRecentPlayersResponseDetail()
+    {
+    }
+    public List<TurnsDetails> recent_players { get; set; }
+    public List<OpponentProfileDetails> user_profiles { get; set; }
+}
+
+/// <summary>
+/// One turn-based game as seen by the requesting player: player one is that player, player two the
+/// opponent named by uuid.
+/// </summary>
+public class TurnsDetails
+{
+    public TurnsDetails()
+    {
+    }
+    public string uuid { get; set; }
+    public string game_token { get; set; }
+    /// <summary>
+    /// "501", "301", "atc" or "cricket".
+    /// </summary>
+    public string game_type { get; set; }
+    public int environment { get; set; }
+    public int prize { get; set; }
+    public int won_xp { get; set; }
+    public int loss_xp { get; set; }
+    public string iap_name_for_rematch { get; set; }
+    public bool ranked { get; set; }
+    public bool first_turn { get; set; }
+    public bool game_accepted { get; set; }
+    public int sequence_number { get; set; }
+    /// <summary>
+    /// The darts of the opponent's last turn; null when the player throws first.
+    /// </summary>
+    public List<GameTurn> turn_data { get; set; }
+    public int player_one_score { get; set; }
+    public int player_two_score { get; set; }
+    /// <summary>
+    /// The opponent's score before the turn in turn_data.
+    /// </summary>
+    public int prethrow_score { get; set; }
+    /// <summary>
+    /// JSON list of the match stats, the player's first.
+    /// </summary>
+    public string match_stats { get; set; }
+    /// <summary>
+    /// JSON of a CricketBoard, the player's board first.
+    /// </summary>
+    public string cricket_scoreboard { get; set; }
+    /// <summary>
+    /// Chat of the opponent's last turn; dart -1 is the start of the turn.
+    /// </summary>
+    public List<SocialChat> chat { get; set; }
+    /// <summary>
+    /// Unix time of the last nudge in seconds.
+    /// </summary>
+    public int last_nudge { get; set; }
+    public string updated { get; set; }
+}
+
+public class QuitForfeitSocialGameResponse
+{
+    public QuitForfeitSocialGameResponse()
+    {
+    }
+    public QuitForfeitSocialGameResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class QuitForfeitSocialGameResponseDetail
+{
+    public QuitForfeitSocialGameResponseDetail()
+    {
+    }
+    public int coins { get; set; }
+}
+
+public class SubmitTurnResponse
+{
+    public SubmitTurnResponse()
+    {
+    }
+    public SubmitTurnResponseDetail response { get; set; }
+    public ErrorResponse error { get; set; }
+}
+
+public class SubmitTurnResponseDetail
+{
+    public SubmitTurnResponseDetail()
+    {
+    }
+    public int pending_turns { get; set; }
+}
+#endregion

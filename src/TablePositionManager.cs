@@ -181,7 +181,7 @@ public class TablePositionManager : BasicPopupManager
     private void ShareResponseHandler(Response response)
     {
         // If URL shortening fails, the unshortened sharing URL is used so the share still happens.
-        SingletonMonoBehaviour<MenuManager>.Instance.HideGameLoading();
+        SingletonMonoBehaviour<MenuManager>.Instance.HideDataLoading();
         if (response.Error)
         {
             SocialShare.FBShareBrag (I2.Loc.ScriptLocalization.Get("Sharing/Sharing_TableChangeShareFBTitle"), I2.Loc.ScriptLocalization.Get("Sharing/Sharing_TableChangeShareFBDescription"), Utils.GetSharingURL("table"));

@@ -164,7 +164,7 @@ public class UnlockPopUpManager : BasicPopupManager
     private void ShareResponseHandler(Response response)
     {
         // Falls back to the unshortened link if shortening fails, so the share is never dropped.
-        SingletonMonoBehaviour<MenuManager>.Instance.HideGameLoading();
+        SingletonMonoBehaviour<MenuManager>.Instance.HideDataLoading();
         if (response.Error)
         {
             SocialShare.FBShareBrag (I2.Loc.ScriptLocalization.Get("Sharing/Sharing_LevelShareFBTitle"), I2.Loc.ScriptLocalization.Get("Sharing/Sharing_LevelShareFBDescription"), Utils.GetSharingURL("level"));

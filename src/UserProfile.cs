@@ -161,7 +161,7 @@ public class UserProfile : SingletonMonoBehaviour<UserProfile> {
         TotalClockStats = new ClockStats(PlayerPrefs.GetString("PlayerClockStatsPref", string.Empty));
         LastSyncTotalClockStats = new ClockStats(PlayerPrefs.GetString("PlayerClockLastSyncStatsPref", string.Empty));
 
-        _pendingDarts = JsonConvert.DeserializeObject<List<PlayerDartStatus>>(PlayerPrefs.GetString("PlayerDarts"));
+        _pendingDarts = JsonConvert.DeserializeObject<List<PlayerDartStatus>>(PlayerPrefs.GetString("DartStatus"));
         if (_pendingDarts == null)
             _pendingDarts = new List<PlayerDartStatus>();
 
