@@ -143,7 +143,8 @@ public static class Program
 				ParameterInfo[] ps = m.GetParameters();
 				if (m.Name != method || ps.Length != (arg == null ? 0 : 1)) continue;
 				object[] values = arg == null ? new object[0] : new[] { Convert(arg, ps[0].ParameterType) };
-				m.Invoke(c, values);
+				try { m.Invoke(c, values); }
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 				Engine.Step();
 				return "ok";
 			}
@@ -183,7 +184,7 @@ public static class Program
 				sb.AppendLine("header:");
 				Describe(menu.Header.transform, "  ", sb);
 			}
-			if (menu.DataLoading != null && menu.DataLoading.gameObject.activeInHierarchy)
+			if (menu.DataLoading != null && menu.DataLoading.DataText.gameObject.activeInHierarchy)
 			{
 				sb.AppendLine("loading: " + menu.DataLoading.DataText.text);
 			}

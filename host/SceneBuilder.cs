@@ -9,6 +9,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 public static class SceneBuilder
@@ -87,7 +88,29 @@ public static class SceneBuilder
 		{ "GameModeCricket.GameModeUIPrefab", "CricketUI" }, { "GameModeFreePractice.GameModeUIPrefab", "FreePracticeUI" },
 		{ "ParticleWonPrefab", "Particles" }, { "Particle180Prefab", "Particles" }, { "StandardBoardPrefab", "Board" },
 		{ "ClockBoardPrefab", "Board" }, { "SegmentHighlightPrefab", "SegmentHighlight" },
+		{ "ShopMenuManager.StylePrefab", "ShopStyleItem" }, { "ShopMenuManager.SeriesPrefab", "ShopSeriesItem" },
+		{ "ShopMenuManager.ItemPrefab", "ShopItem" }, { "AdManager.WatchedVideoPrefab", "WatchedVideoPopup" },
 	};
+
+	/// <summary>Placeholder children the scene keeps hidden until the code shows them.</summary>
+	static readonly HashSet<string> HiddenChildren = new HashSet<string> { "LockedItem", "NewItem" };
+
+	/// <summary>Components the scene puts beside another, which that one gets with GetComponent.</summary>
+	static readonly Dictionary<Type, Type[]> Companions = new Dictionary<Type, Type[]>
+	{
+		{ typeof(ImageLoader), new[] { typeof(Image) } }, { typeof(HelpManager), new[] { typeof(Image) } },
+		{ typeof(ShopItem), new[] { typeof(Image), typeof(Toggle) } }, { typeof(ShopSeriesItem), new[] { typeof(Image) } },
+		{ typeof(ToggleOnOff), new[] { typeof(Toggle) } }, { typeof(RemotePlayer), new[] { typeof(PhotonView) } },
+	};
+
+	static Component Add(GameObject go, Type type)
+	{
+		if (Companions.TryGetValue(type, out Type[] companions))
+		{
+			foreach (Type companion in companions) { if (go.GetComponent(companion) == null) go.AddComponent(companion); }
+		}
+		return go.AddComponent(type);
+	}
 
 	/// <summary>Venue scenes, one per EnvironmentType; each holds the GameWorld the game looks for.</summary>
 	public static IEnumerable<string> VenueScenes
@@ -157,7 +180,7 @@ public static class SceneBuilder
 		{
 			GameObject go = new GameObject(p.name, typeof(RectTransform));
 			go.transform.SetParent(_prefabRoot.transform, false);
-			if (p.type != null) go.AddComponent(p.type);
+			if (p.type != null) Add(go, p.type);
 			Prefabs[p.name] = go;
 		}
 		GameObject board = Prefabs["Board"];
@@ -204,7 +227,7 @@ public static class SceneBuilder
 		{
 			GameObject go = new GameObject(r.path.Substring(r.path.IndexOf('/') + 1));
 			go.transform.SetParent(_prefabRoot.transform, false);
-			go.AddComponent(r.type);
+			Add(go, r.type);
 			Prefabs[go.name] = go;
 			Resources.Register(r.path, go);
 		}
@@ -216,7 +239,7 @@ public static class SceneBuilder
 		go.SetActive(false);
 		foreach (Type t in components)
 		{
-			_sceneComponents.Add(go.AddComponent(t));
+			_sceneComponents.Add(Add(go, t));
 		}
 		roots.Add(go);
 		return go;
@@ -245,6 +268,31 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
+	/// Arrays the scene fills with art or objects (indexed by venue, dart shape, unlock type,
+	/// stats page, …) get ArrayCount blank placeholders; other arrays are empty.
+	/// </summary>
+	const int ArrayCount = 8;
+
+	static Array Placeholders(Component c, string name, Type element, int depth)
+	{
+		bool art = typeof(UnityEngine.Object).IsAssignableFrom(element) || element == typeof(Color);
+		Array array = Array.CreateInstance(element, art ? ArrayCount : 0);
+		for (int i = 0; i < array.Length; i++)
+		{
+			if (element == typeof(Color)) array.SetValue(Color.white, i);
+			else if (element == typeof(GameObject)) array.SetValue(Child(c.gameObject, name + "_" + i), i);
+			else if (typeof(Component).IsAssignableFrom(element) && !element.IsAbstract)
+			{
+				Component added = Add(Child(c.gameObject, name + "_" + i), element);
+				Fill(added, depth + 1);
+				array.SetValue(added, i);
+			}
+			else if (!element.IsAbstract && element.GetConstructor(Type.EmptyTypes) != null) array.SetValue(Activator.CreateInstance(element), i);
+		}
+		return array;
+	}
+
+	/// <summary>
 	/// Gives a component's serialized fields what Unity's deserialisation would: strings "",
 	/// collections empty, serializable classes constructed, prefabs by name, scene objects by type,
 	/// and blank placeholder objects for the rest.
@@ -269,16 +317,22 @@ public static class SceneBuilder
 				if (value is UnityEngine.Object uo ? uo != null : value != null) continue;
 
 				if (ft == typeof(string)) f.SetValue(c, "");
-				else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (ft.IsArray) f.SetValue(c, Placeholders(c, f.Name, ft.GetElementType(), depth));
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
+				else if (ft == typeof(GameObject))
+				{
+					GameObject child = Child(c.gameObject, f.Name);
+					child.SetActive(!HiddenChildren.Contains(f.Name));
+					f.SetValue(c, child);
+				}
 				else if (typeof(Component).IsAssignableFrom(ft))
 				{
 					Component scene = _sceneComponents.FirstOrDefault(s => s != null && ft.IsInstanceOfType(s));
 					if (scene != null) { f.SetValue(c, scene); continue; }
-					if (ft.IsAbstract || depth > 2) continue;
+					Type concrete = ft.IsAbstract ? ft.Assembly.GetTypes().FirstOrDefault(x => !x.IsAbstract && ft.IsAssignableFrom(x)) : ft;
+					if (concrete == null || depth > 2) continue;
 					GameObject child = Child(c.gameObject, f.Name);
-					Component added = ft == typeof(RectTransform) || ft == typeof(Transform) ? child.transform : child.GetComponent(ft) ?? child.AddComponent(ft);
+					Component added = ft == typeof(RectTransform) || ft == typeof(Transform) ? child.transform : child.GetComponent(concrete) ?? Add(child, concrete);
 					f.SetValue(c, added);
 					Fill(added, depth + 1);
 				}

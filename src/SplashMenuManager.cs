@@ -163,6 +163,8 @@ public class SplashMenuManager : BasicMenuManager
 		//Error?
 		if(ErrorOccurred)
 		{
+			UserProfile.userLoggedIn += UserLoggedInEventHandler;
+			UserProfile.userLoginFailed += UserLoginFailedEventHandler;
 			//Check User
 			SingletonMonoBehaviour<UserProfile>.Instance.Init(true);
 		}

@@ -42,8 +42,13 @@ namespace Facebook.Unity
 			if (!string.IsNullOrEmpty(saved))
 				AccessToken.CurrentAccessToken = AccessToken.FromTokenString(saved);
 			Debug.Log("FB: initialised" + (IsLoggedIn ? ", logged in as " + AccessToken.CurrentAccessToken.UserId : ""));
+			// As with the real service, the callback comes later, on the next frame.
 			if (onInitComplete != null)
-				onInitComplete();
+			{
+				Action once = null;
+				once = () => { Engine.FrameStarted -= once; onInitComplete(); };
+				Engine.FrameStarted += once;
+			}
 		}
 
 		public static void ActivateApp()
