@@ -19,9 +19,30 @@ public static class TestGame
 
 	public static string DataDir { get; private set; }
 
+	/// <summary>
+	/// The game's (and its libraries') static fields as a new process has them, put back before each start so one
+	/// test's events and singletons don't reach the next.
+	/// </summary>
+	static System.Collections.Generic.List<(System.Reflection.FieldInfo field, object value)> _statics;
+
+	static void ResetStatics()
+	{
+		if (_statics == null)
+		{
+			_statics = typeof(MenuManager).Assembly.GetTypes()
+				.Concat(typeof(Engine).Assembly.GetTypes().Where(t => t.Namespace == null || !t.Namespace.StartsWith("UnityEngine")))
+				.Where(t => !t.IsGenericTypeDefinition)
+				.SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				.Where(f => !f.IsLiteral && !f.IsInitOnly)
+				.Select(f => (f, f.GetValue(null))).ToList();
+		}
+		foreach (var s in _statics) s.field.SetValue(null, s.value);
+	}
+
 	public static void Start(string server = NoServer, string dataDir = null)
 	{
 		Engine.Reset();
+		ResetStatics();
 		DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "darts-test-" + Guid.NewGuid().ToString("N"));
 		Program.Start(server, DataDir);
 	}
