@@ -120,12 +120,15 @@ public static class Program
 		Engine.Step();
 	}
 
-	/// <summary>The most recently made active object of that name.</summary>
+	/// <summary>The most recently made active object of that name; NAME#N is the N-th (from 1) of them, in the order made.</summary>
 	public static GameObject FindActive(string name)
 	{
-		GameObject found = UnityEngine.Object.FindObjectsOfType<Transform>()
+		int hash = name.LastIndexOf('#'), nth = 0;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+		var all = UnityEngine.Object.FindObjectsOfType<Transform>()
 			.Where(t => t.gameObject.activeInHierarchy && t.name == name)
-			.Select(t => t.gameObject).LastOrDefault();
+			.Select(t => t.gameObject).ToList();
+		GameObject found = nth > 0 ? all.ElementAtOrDefault(nth - 1) : all.LastOrDefault();
 		if (found == null) throw new InvalidOperationException("no active object " + name);
 		return found;
 	}
@@ -142,7 +145,9 @@ public static class Program
 			{
 				ParameterInfo[] ps = m.GetParameters();
 				if (m.Name != method || ps.Length != (arg == null ? 0 : 1)) continue;
-				object[] values = arg == null ? new object[0] : new[] { Convert(arg, ps[0].ParameterType) };
+				// A GameObject argument may be a hidden child of the clicked object (a tab's screen), as the button's wiring names it.
+				Transform hidden = arg == null || ps[0].ParameterType != typeof(GameObject) ? null : target.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == arg && !t.gameObject.activeInHierarchy);
+				object[] values = arg == null ? new object[0] : new[] { hidden != null ? hidden.gameObject : Convert(arg, ps[0].ParameterType) };
 				try { m.Invoke(c, values); }
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 				Engine.Step();

@@ -53,7 +53,7 @@ public static class SceneBuilder
 		("ShopItem", typeof(ShopItem)), ("ShopSeriesItem", typeof(ShopSeriesItem)), ("ShopStyleItem", typeof(ShopStyleItem)),
 		("SocialCountPanel", typeof(SocialCountPanel)), ("YourTurnsPanel", typeof(YourTurnsPanel)),
 		("SocialPopupPanel", typeof(SocialPopupPanel)), ("LeaderboardContents", typeof(LeaderboardContents)),
-		("X01UI", typeof(GameUIManagerX01)), ("ClockUI", typeof(GameUIManagerAtC)), ("CricketUI", typeof(GameUIManagerCricket)),
+		("X01UI", typeof(GameUIManagerX01)), ("X01TutorialUI", typeof(GameUIManagerX01)), ("ClockUI", typeof(GameUIManagerAtC)), ("CricketUI", typeof(GameUIManagerCricket)),
 		("FreePracticeUI", typeof(GameUIManagerFreePractice)), ("SegmentHighlight", typeof(SegHighlight)),
 		("Particles", typeof(ParticleSystem)), ("Spacer", null), ("Board", null),
 	};
@@ -75,6 +75,7 @@ public static class SceneBuilder
 		{ "LiveLocationPrefab", "LiveLocationPage" }, { "LoginPopupPrefab", "LoginPopup" },
 		{ "SocialSummaryMenuPrefab", "SocialGameSummaryPage" }, { "HelpPage", "HelpOverlay" },
 		{ "SocialLocationMenuManager.OpponentPrefab", "SocialCreateGamePage" }, { "SummaryPrefab", "SocialGameSummaryPage" },
+		{ "SocialCreateGameMenuManager.Summary", "SocialGameSummaryPage" },
 		{ "GameModesPrefab", "SocialGameModesPage" }, { "LivePage", "LiveLocationPage" },
 		{ "InfoPrefab", "InfoPopup" }, { "InfoPrestigePrefab", "InfoPopup" },
 		{ "StatPrefab", "StatsItem" }, { "ChatItemPrefab", "ChatItem" }, { "FriendPrefab", "FriendCell" },
@@ -84,7 +85,7 @@ public static class SceneBuilder
 		{ "SpacerPrefab", "Spacer" }, { "TurnsWaitingPrefab", "SocialCountPanel" }, { "RecentOpponentsPrefab", "SocialCountPanel" },
 		{ "YourTurnsPrefab", "YourTurnsPanel" }, { "RecentPlayersPrefab", "SocialPopupPanel" }, { "TheirTurnsPrefab", "SocialPopupPanel" },
 		{ "LeaderboardPrefab", "LeaderboardContents" }, { "GameModeX01.GameModeUIPrefab", "X01UI" },
-		{ "GameModeX01Tutorial.GameModeUIPrefab", "X01UI" }, { "GameModeClock.GameModeUIPrefab", "ClockUI" },
+		{ "GameModeX01Tutorial.GameModeUIPrefab", "X01TutorialUI" }, { "GameModeClock.GameModeUIPrefab", "ClockUI" },
 		{ "GameModeCricket.GameModeUIPrefab", "CricketUI" }, { "GameModeFreePractice.GameModeUIPrefab", "FreePracticeUI" },
 		{ "ParticleWonPrefab", "Particles" }, { "Particle180Prefab", "Particles" }, { "StandardBoardPrefab", "Board" },
 		{ "ClockBoardPrefab", "Board" }, { "SegmentHighlightPrefab", "SegmentHighlight" },
@@ -188,6 +189,14 @@ public static class SceneBuilder
 		Child(board, "BoardLights").AddComponent<Renderer>();
 		Prefabs["SocialGameModesPage"].GetComponent<GameModesMenuManager>().AgainstComputer = false;
 		Prefabs["GameModesPage"].GetComponent<GameModesMenuManager>().AgainstComputer = true;
+		// The local venue cards: the three venues LocalLocationMenuManager gives an opponent, with their entry-fee products.
+		foreach (var v in new (string card, EnvironmentType env, string iap)[] { ("LocalLocation", EnvironmentType.StandardPub, "location_local"),
+			("SpeedysLocation", EnvironmentType.IrishPub, "location_speedys"), ("GracelandLocation", EnvironmentType.GracelandBar, "location_graceland") })
+		{
+			LocationItem item = Child(Prefabs["LocalLocationPage"], v.card).AddComponent<LocationItem>();
+			item.LocationName = v.env;
+			item.IAPName = v.iap;
+		}
 
 		RegisterResources();
 
@@ -211,7 +220,102 @@ public static class SceneBuilder
 		modes.GetComponent<GameModeX01Tutorial>().StartScore = 501;
 		modes.LegsRequired = 1;
 		modes.SetsRequired = 1;
-
+		// The coin store's packs: one DartsIAPItem card per real-money product, named after it (its buy button calls Purchase).
+		foreach (string pack in new[] { "pileofcoins", "bundleofcoins", "bagofcoins", "caseofcoins", "chestofcoins", "mountainofcoins" })
+		{
+			DartsIAPItem item = Child(Prefabs["CoinsOverlay"], pack).AddComponent<DartsIAPItem>();
+			item.productId = "com.selrinia.darts2." + pack;
+			item.title = Child(item.gameObject, "title").AddComponent<Text>();
+			item.description = Child(item.gameObject, "description").AddComponent<Text>();
+			Fill(item, 1);
+		}
+		// The profile popup's four stats pages under a tab control (general, X01, clock, cricket), each holding its stat texts.
+		ProfilePopupManager profile = Prefabs["ProfilePopup"].GetComponent<ProfilePopupManager>();
+		TabControl tabs = profile.gameObject.AddComponent<TabControl>();
+		tabs.Screens = new[] { "GeneralStats", "X01Stats", "ClockStats", "CricketStats" }.Select(n => Child(profile.gameObject, n)).ToArray();
+		foreach (var page in new[] {
+			new Text[] { profile.OverallCurrentWinStreak, profile.OverallBestWinStreak, profile.WinPercentage, profile.TotalDartsThrown, profile.TotalGamesWon },
+			new Text[] { profile.Num180s, profile.Num140s, profile.Num100s, profile.CheckoutPercent, profile.DartAverage, profile.HighestCheckout, profile.Perfect501, profile.Perfect301, profile.Checkouts100 },
+			new Text[] { profile.ClockCurrentWinStreak, profile.ClockBestWinStreak, profile.DartsPerTarget, profile.PerfectClock },
+			new Text[] { profile.CricketCurrentWinStreak, profile.CricketBestWinStreak, profile.PerfectCricket, profile.MPR, profile.Num9Marks, profile.Num5Marks } }.Select((texts, i) => (texts, i)))
+		{
+			foreach (Text t in page.texts) t.transform.SetParent(tabs.Screens[page.i].transform, false);
+		}
+		// The summary page's legs/sets pickers and its coin particles (two emitters, the pot burst, the first-throw marker).
+		LocalGameSummaryMenuManager summary = Prefabs["LocalGameSummaryPage"].GetComponent<LocalGameSummaryMenuManager>();
+		summary.LegsPicker.NumberOptions = new[] { 1, 3, 5 };
+		summary.SetsPicker.NumberOptions = new[] { 1, 3, 5 };
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject particles = Child(summary.CoinParticles, "CoinParticles_" + i);
+			if (i < 2) particles.AddComponent<ParticleSystem>();
+		}
+		// The board highlight's segment pieces are meshes whose colour it pulses.
+		SegHighlight highlight = Prefabs["SegmentHighlight"].GetComponent<SegHighlight>();
+		foreach (GameObject seg in new[] { highlight.BullSeg, highlight.OuterBullSeg, highlight.DoubleSeg, highlight.SingleSeg, highlight.TrebleSeg, highlight.FullSeg })
+		{
+			seg.AddComponent<Renderer>();
+		}
+		// The results overlay's option rows: the winner's buttons, the loser's, the loser's with the half-loss refund.
+		GameObject options = Prefabs["GameResultsOverlay"].GetComponent<GameResultsOverlayManager>().Options;
+		foreach (string row in new[] { "WinOptions", "LoseOptions", "HalfLossOptions" }) Child(options, row);
+		// The cricket scoreboard: one box per cricket number (20 to 15 and the bull, 25) for each player.
+		GameUIManagerCricket cricketUI = Prefabs["CricketUI"].GetComponent<GameUIManagerCricket>();
+		int[] cricketNumbers = { 20, 19, 18, 17, 16, 15, 25 };
+		foreach (CricketScoreItem[] items in new[] { cricketUI.CricketScoreItems1, cricketUI.CricketScoreItems2 })
+		{
+			for (int i = 0; i < items.Length; i++)
+			{
+				if (i < cricketNumbers.Length) items[i].Number = cricketNumbers[i];
+				else UnityEngine.Object.DestroyImmediate(items[i].gameObject);
+			}
+		}
+		cricketUI.CricketScoreItems1 = cricketUI.CricketScoreItems1.Take(cricketNumbers.Length).ToArray();
+		cricketUI.CricketScoreItems2 = cricketUI.CricketScoreItems2.Take(cricketNumbers.Length).ToArray();
+		// The tutorial's HUD carries its help items, hidden until HelpManager shows them in Order: throw at 20, the bust,
+		// aim for 60, the checkout on double 20, well done.
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject helpObject = Child(Prefabs["X01TutorialUI"], "TutorialHelp" + (i + 1));
+			HelpItem help = helpObject.AddComponent<HelpItem>();
+			help.Order = i;
+			help.ButtonText = Child(helpObject, "ButtonText").AddComponent<Text>();
+			help.CounterText = Child(helpObject, "CounterText").AddComponent<Text>();
+			helpObject.SetActive(false);
+		}
+		// The live matchmaking page's coin particles, laid out as the summary page's.
+		LiveMatchmakeMenuManager matchmake = Prefabs["LiveMatchmakePage"].GetComponent<LiveMatchmakeMenuManager>();
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject particles = Child(matchmake.CoinParticles, "CoinParticles_" + i);
+			if (i < 2) particles.AddComponent<ParticleSystem>();
+		}
+		// The turn-based summary page's coin particles, laid out as the summary page's.
+		SocialGameSummaryMenuManager socialSummary = Prefabs["SocialGameSummaryPage"].GetComponent<SocialGameSummaryMenuManager>();
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject particles = Child(socialSummary.CoinParticles, "CoinParticles_" + i);
+			if (i < 2) particles.AddComponent<ParticleSystem>();
+		}
+		// Venue cards on the venue pickers (fields LocalLocation, SpeedysLocation, …): the LocationItem a card's button hands on.
+		foreach (var v in new (string field, EnvironmentType venue, string iap, int wonXP, int lossXP)[] {
+			("LocalLocation", EnvironmentType.StandardPub, "location_local", 50, 10), ("SpeedysLocation", EnvironmentType.IrishPub, "location_speedys", 100, 20),
+			("GracelandLocation", EnvironmentType.GracelandBar, "location_graceland", 200, 40), ("RomeLocation", EnvironmentType.Rome, "location_rome", 400, 80),
+			("BeijingLocation", EnvironmentType.Beijing, "location_beijing", 800, 160) })
+		{
+			foreach (string page in new[] { "LiveLocationPage", "SocialLocationPage" })
+			{
+				Component picker = Prefabs[page].GetComponents<BasicMenuManager>().First();
+				GameObject card = picker.GetType().GetField(v.field).GetValue(picker) as GameObject;
+				if (card == null || card.GetComponent<LocationItem>() != null) continue;
+				LocationItem item = card.AddComponent<LocationItem>();
+				item.LocationName = v.venue;
+				item.IAPName = v.iap;
+				item.WonXP = v.wonXP;
+				item.LossXP = v.lossXP;
+				Fill(item, 1);
+			}
+		}
 		foreach (GameObject root in roots)
 		{
 			root.SetActive(true);
@@ -329,6 +433,8 @@ public static class SceneBuilder
 				{
 					Component scene = _sceneComponents.FirstOrDefault(s => s != null && ft.IsInstanceOfType(s));
 					if (scene != null) { f.SetValue(c, scene); continue; }
+					// Another page's manager (LevelUpPopupManager.Manager, ShopItem.ShopManager, …) is handed on by the code; no placeholder page.
+					if (typeof(BaseMenuManager).IsAssignableFrom(ft)) continue;
 					Type concrete = ft.IsAbstract ? ft.Assembly.GetTypes().FirstOrDefault(x => !x.IsAbstract && ft.IsAssignableFrom(x)) : ft;
 					if (concrete == null || depth > 2) continue;
 					GameObject child = Child(c.gameObject, f.Name);

@@ -53,4 +53,14 @@ public class HelpItem : MonoBehaviour, IComparable<HelpItem>
 		AudioController.Play("Click");
 		SingletonMonoBehaviour<HelpManager>.Instance.NextHelpItem(true);
 	}
+
+	/// <summary>
+	/// The close button of an item that asks for a throw (the tutorial's): hides it and gives the
+	/// board back; the mode shows the next item once the throw is made.
+	/// </summary>
+	public void Close_OnClick()
+	{
+		AudioController.Play("Click");
+		SingletonMonoBehaviour<HelpManager>.Instance.NextHelpItem(false);
+	}
 }

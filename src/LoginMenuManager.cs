@@ -50,7 +50,7 @@ public class LoginMenuManager : BasicMenuManager {
 	
 	private void UserLoggedInEventHandler()
 	{
-		MenuManager.Instance.GoHome(true);
+		MenuManager.Instance.GoHome(true, true);
 	}
 	
 	private void UserLoginFailedEventHandler(string errorCode, string message)

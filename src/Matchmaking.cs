@@ -9,18 +9,11 @@ using UnityEngine;
 /// </summary>
 public class Matchmaking : MonoBehaviour
 {
-    // A player left alone in a room searches again after a random time in this range (seconds), so
-    // two players who both created a room at the same moment still meet.
-    const float MinRetryTime = 10f;
-    const float MaxRetryTime = 20f;
-
     List<EnvironmentType> _environments = new List<EnvironmentType>();
     List<GameMode> _modes = new List<GameMode>();
 
     bool _started = false;
     int _players;
-    float _aloneTime;
-    float _retryTime;
 
     public void SetEnvironmentSelection(EnvironmentType environment, bool selected)
     {
@@ -65,8 +58,6 @@ public class Matchmaking : MonoBehaviour
         }
 
         _players = players;
-        _aloneTime = 0f;
-        _retryTime = Random.Range(MinRetryTime, MaxRetryTime);
 
         _started = PhotonNetwork.JoinRandomRoom(null, (byte)players, MatchmakingMode.FillRoom, MultiplayerConnector.Lobby, GetLobbyFilter());
     }
@@ -83,23 +74,6 @@ public class Matchmaking : MonoBehaviour
         if (PhotonNetwork.room != null)
         {
             PhotonNetwork.LeaveRoom();
-        }
-    }
-
-    void Update()
-    {
-        if (!_started || PhotonNetwork.room == null || PhotonNetwork.playerList.Length >= _players)
-        {
-            _aloneTime = 0f;
-            return;
-        }
-
-        _aloneTime += Time.deltaTime;
-
-        if (_aloneTime > _retryTime)
-        {
-            Debug.Log("Matchmaking: no opponent joined, searching again");
-            CancelMatchmaking();
         }
     }
 
@@ -169,8 +143,6 @@ public class Matchmaking : MonoBehaviour
 
     void OnJoinedRoom()
     {
-        _aloneTime = 0f;
-
         // Cancelled while the join was on its way.
         if (!_started)
         {

@@ -345,8 +345,8 @@ public class SocialTurnManager : MonoBehaviour
 			}
 		case 4:
 			{
-				// This runs for success and for server errors other than 9000. Either way, the
-				// turn is dropped and never sent again.
+				// This runs for success and for server errors. Either way, the turn is dropped
+				// and never sent again.
 				_pendingTurns.RemoveAt(_lastUsableIndex);
 				_lastUsableIndex = -1;
 				_lastSentGame = null;
@@ -466,7 +466,7 @@ public class SocialTurnManager : MonoBehaviour
             {
                 // Game already over
                 // Don't resend
-                _state = 1;
+                _state = 4;
             }
             else
             {

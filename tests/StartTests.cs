@@ -17,6 +17,7 @@ public class StartTests
 		using (var server = new TestServer())
 		{
 			TestGame.Start(server.Url);
+			Assert.Contains("page: SplashPage", TestGame.Screen());
 			TestGame.WaitFor("page: LoginPage");
 			TestGame.Do("click LoginPage LoginSydalor_OnClick");
 			TestGame.Do("click LoginPopup SydalorSignup_OnClick");
@@ -26,6 +27,7 @@ public class StartTests
 			TestGame.Do("click LoginPopup Signup_OnClick");
 			string screen = TestGame.WaitFor("page: HomePage");
 			Assert.Contains("Username: Sam", screen);
+			Assert.Contains("BalanceText: 200", screen);
 
 			TestGame.Restart(server.Url);
 			screen = TestGame.WaitFor("page: HomePage");

@@ -1087,13 +1087,13 @@ namespace StubServer
             {
                 return ApiReply.Fail(ServerApp.ErrorGameOver, "This game is over.", pending);
             }
+            if (sequence <= g.Sequence)
+            {
+                // Sent again (the reply was lost, or the client's saved queue still holds it): already stored.
+                return ApiReply.Ok(pending);
+            }
             if (g.Turn != me.Uuid)
             {
-                if (sequence <= g.Sequence)
-                {
-                    // Sent again after the reply was lost: already stored.
-                    return ApiReply.Ok(pending);
-                }
                 return ApiReply.Fail(ServerApp.ErrorNotYourTurn, "It is not your turn in this game.", pending);
             }
             if (me.Uuid == g.Opponent && !g.Accepted)

@@ -9,7 +9,7 @@
 //                                             server_version, hourly_coins_earned, ad_coins_earned, missed_turns,
 //                                             timeout_time, version, location_<venue>=0|1, time_offset seconds)
 //   POST /admin/facebook                      declares a Facebook user (form: token, name, avatar, friends=tok,tok)
-//   GET  /admin/state                         accounts, games and sessions counts, week, password resets
+//   GET  /admin/state                         accounts (with their weekly score), games and sessions counts, week, password resets
 //   GET  /avatars/{file}                      uploaded avatars
 using System;
 using System.Collections.Generic;
@@ -287,7 +287,7 @@ namespace StubServer
                 {
                     o = new JObject
                     {
-                        { "accounts", new JArray(store.Accounts.Select(a => new JObject { { "uuid", a.Uuid }, { "username", a.Username }, { "email", a.Email }, { "devices", a.Devices.Count }, { "payouts", a.Payouts.Count } })) },
+                        { "accounts", new JArray(store.Accounts.Select(a => new JObject { { "uuid", a.Uuid }, { "username", a.Username }, { "email", a.Email }, { "devices", a.Devices.Count }, { "payouts", a.Payouts.Count }, { "week_score", store.WeekScoreOf(a.Uuid) } })) },
                         { "sessions", store.Sessions.Count },
                         { "games", new JArray(store.Games.Values.Select(g => new JObject { { "game_token", g.Token }, { "status", g.Status }, { "turn", g.Turn }, { "sequence", g.Sequence }, { "winner", g.Winner } })) },
                         { "week", store.Week },
