@@ -431,7 +431,8 @@ public static class SceneBuilder
 				}
 				else if (typeof(Component).IsAssignableFrom(ft))
 				{
-					Component scene = _sceneComponents.FirstOrDefault(s => s != null && ft.IsInstanceOfType(s));
+					// A Camera field (GameResultsOverlayManager.CoinCam) is the prefab's own camera, not the scene's main one.
+					Component scene = ft == typeof(Camera) ? null : _sceneComponents.FirstOrDefault(s => s != null && ft.IsInstanceOfType(s));
 					if (scene != null) { f.SetValue(c, scene); continue; }
 					// Another page's manager (LevelUpPopupManager.Manager, ShopItem.ShopManager, …) is handed on by the code; no placeholder page.
 					if (typeof(BaseMenuManager).IsAssignableFrom(ft)) continue;

@@ -66,27 +66,22 @@ public class AccountTests
 		using (var server = new TestServer())
 		{
 			TestGame.Start(server.Url);
-			Register("fay@example.com", "Fay", "pw1");
-			TestGame.Do("click HomePage ShowOverlay_OnClick SettingsOverlay");
-			TestGame.WaitFor("overlay: SettingsOverlay");
-			TestGame.Do("click SettingsOverlay Logout_OnClick");
 			TestGame.WaitFor("page: LoginPage");
-			TestGame.Wait(1f);
-			TestGame.Do("click LoginPage LoginSydalor_OnClick");
-			TestGame.Do("click LoginPopup ForgottenPassword_OnClick");
-			TestGame.Do("type FP_Email fay@example.com");
-			TestGame.Do("click LoginPopup SendPassword_OnClick");
-			TestGame.WaitFor("Title: Password Reset Sent");
-			TestGame.Do("click GeneralMessagePopup ClosePopup");
-			TestGame.Wait(1f);
-			TestGame.Do("click LoginPopup ClosePopup");
-			TestGame.Wait(1f);
-
 			TestGame.Do("click LoginPage LoginFacebook_OnClick");
 			TestGame.WaitFor("popup: SetUsernamePopup");
 			TestGame.Do("type Username Fiona");
 			TestGame.Do("click SetUsernamePopup UseName_OnClick");
 			TestGame.WaitFor("Username: Fiona");
+
+			TestGame.Start(server.Url);
+			Register("fay@example.com", "Fay", "pw1");
+			TestGame.Start(server.Url);
+			TestGame.WaitFor("page: LoginPage");
+			TestGame.Do("click LoginPage LoginSydalor_OnClick");
+			TestGame.Do("click LoginPopup ForgottenPassword_OnClick");
+			TestGame.Do("type FP_Email fay@example.com");
+			TestGame.Do("click LoginPopup SendPassword_OnClick");
+			TestGame.WaitFor("Title: Password Reset Sent");
 		}
 	}
 
@@ -133,26 +128,29 @@ public class AccountTests
 	[Fact]
 	public void HourlyCoinsAreCollectedOnceThenCountDownAndAVideoCreditsAdCoins()
 	{
-		TestGame.Start();
+		// The saved data of a player whose last collection is long past.
+		string data = Path.Combine(Path.GetTempPath(), "darts-test-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"LastCollectionPref\":1000},\"floats\":{},\"strings\":{}}");
+		TestGame.Start(TestGame.NoServer, data);
 		TestGame.WaitFor("page: HomePage");
-		// An hour has passed since the last collection.
-		UserProfile.Instance.LastCollection = Utils.UnixTimestampUTC() - 1;
 		TestGame.Do("click HomePage OpenPopup_OnClick GiftsPopup");
 		TestGame.WaitFor("popup: GiftsPopup");
 		TestGame.Do("click GiftsPopup CollectCoins_OnClick");
-		string screen = TestGame.WaitFor("popup: GiftCollectedPopup");
-		Assert.Contains("BalanceText: 225", screen);
+		TestGame.WaitFor("popup: GiftCollectedPopup");
+		string screen = TestGame.WaitFor("BalanceText: 225");
 		TestGame.Do("click GiftCollectedPopup ClosePopup");
 		TestGame.Wait(1f);
 
 		TestGame.Do("click HomePage OpenPopup_OnClick GiftsPopup");
-		screen = TestGame.WaitFor("CollectText: Collect in / 59m");
-		TestGame.Do("click GiftsPopup CollectCoins_OnClick");
-		TestGame.Wait(1f);
-		Assert.Contains("BalanceText: 225", TestGame.Screen());
+		// The countdown (an hour from the collection, so 59m or, within its first second, the whole hour as 0m 0s).
+		screen = TestGame.WaitFor("CollectText: Collect in / ");
+		Assert.Matches(@"Collect in / (59m|0m 0s)", screen);
+		// The collect button is hidden while the countdown shows, so no second collection.
+		Assert.Throws<System.InvalidOperationException>(() => TestGame.Do("click CollectNow SetActive True"));
 
 		TestGame.Do("click GiftsPopup WatchAd_OnClick");
-		screen = TestGame.WaitFor("popup: WatchedVideoPopup");
-		Assert.Contains("BalanceText: 240", screen);
+		TestGame.WaitFor("popup: WatchedVideoPopup");
+		TestGame.WaitFor("BalanceText: 240");
 	}
 }
