@@ -283,6 +283,10 @@ public static class SceneBuilder
 			help.CounterText = Child(helpObject, "CounterText").AddComponent<Text>();
 			helpObject.SetActive(false);
 		}
+		// The level-up popup's particles: the background, then the collect burst (LevelUpPopupManager.Collect turns on child 1).
+		GameObject levelUpParticles = Prefabs["LevelUpPopup"].GetComponent<LevelUpPopupManager>().Particles;
+		Child(levelUpParticles, "BackgroundParticles");
+		Child(levelUpParticles, "CollectParticles").SetActive(false);
 		// The live matchmaking page's coin particles, laid out as the summary page's.
 		LiveMatchmakeMenuManager matchmake = Prefabs["LiveMatchmakePage"].GetComponent<LiveMatchmakeMenuManager>();
 		for (int i = 0; i < 4; i++)
@@ -367,7 +371,7 @@ public static class SceneBuilder
 
 	static bool IsSerialized(FieldInfo f)
 	{
-		if (f.IsStatic || f.IsLiteral || f.IsInitOnly || f.IsNotSerialized) return false;
+		if (f.IsStatic || f.IsLiteral || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
 		return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
 	}
 

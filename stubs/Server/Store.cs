@@ -160,9 +160,11 @@ namespace StubServer
         public int MissedTurns = 2;
         public int TimeoutTime = 30;
         public string Version = "1.0";
+        // The two newest venues stay closed until opened with /admin/settings (location_rome=1), which
+        // the game announces once with its venue-opened popup.
         public Dictionary<string, bool> Locations = new Dictionary<string, bool>
         {
-            { "local", true }, { "speedys", true }, { "graceland", true }, { "rome", true }, { "beijing", true }
+            { "local", true }, { "speedys", true }, { "graceland", true }, { "rome", false }, { "beijing", false }
         };
         public List<int> WorldPrizes = new List<int> { 10000, 5000, 2500 };
         public List<int> FriendPrizes = new List<int> { 2500, 1000, 500 };
