@@ -194,6 +194,12 @@ public static class Program
 				sb.AppendLine("loading: " + menu.DataLoading.DataText.text);
 			}
 		}
+		NotificationManager notes = UnityEngine.Object.FindObjectOfType<NotificationManager>();
+		if (notes != null && notes.NotificationHolder != null && notes.NotificationHolder.childCount > 0)
+		{
+			sb.AppendLine("notification:");
+			Describe(notes.NotificationHolder, "  ", sb);
+		}
 		GameObject gameUI = GameObject.FindGameObjectWithTag("GameUI");
 		if (gameUI != null && gameUI.transform.childCount > 0)
 		{

@@ -301,6 +301,15 @@ public static class SceneBuilder
 			GameObject particles = Child(socialSummary.CoinParticles, "CoinParticles_" + i);
 			if (i < 2) particles.AddComponent<ParticleSystem>();
 		}
+		// The recent player popup's friend buttons are Buttons (SocialRecentPlayerPopupManager turns them off while a request runs).
+		SocialRecentPlayerPopupManager recentPlayer = Prefabs["SocialRecentPlayerPopup"].GetComponent<SocialRecentPlayerPopupManager>();
+		recentPlayer.AddFriendButton.AddComponent<Button>();
+		recentPlayer.RemoveFriendButton.AddComponent<Button>();
+		// A pending badge's count sits in its holder, so hiding the holder (count 0) hides the count.
+		foreach (PendingGameNotification badge in Prefabs.Values.SelectMany(p => p.GetComponentsInChildren<PendingGameNotification>(true)).ToList())
+		{
+			badge.PendingGamesText.transform.SetParent(badge.Holder.transform, false);
+		}
 		// Venue cards on the venue pickers (fields LocalLocation, SpeedysLocation, …): the LocationItem a card's button hands on.
 		foreach (var v in new (string field, EnvironmentType venue, string iap, int wonXP, int lossXP)[] {
 			("LocalLocation", EnvironmentType.StandardPub, "location_local", 50, 10), ("SpeedysLocation", EnvironmentType.IrishPub, "location_speedys", 100, 20),

@@ -13,11 +13,11 @@ public class SocialTests
 {
 	static readonly int[] Order = { 20, 1, 18, 4, 13, 6, 10, 15, 2, 17, 3, 19, 7, 16, 8, 11, 14, 9, 12, 5 };
 
-	readonly Dictionary<string, string> _dirs = new Dictionary<string, string>();
-	TestServer _server;
+	static readonly Dictionary<string, string> _dirs = new Dictionary<string, string>();
+	static TestServer _server;
 
 	/// <summary>Registers the named accounts, each on its own data folder.</summary>
-	void Accounts(TestServer server, params string[] names)
+	internal static void Accounts(TestServer server, params string[] names)
 	{
 		_server = server;
 		foreach (string name in names)
@@ -36,14 +36,14 @@ public class SocialTests
 	}
 
 	/// <summary>Starts the game as that account (the other device), on its home page.</summary>
-	void As(string name)
+	internal static void As(string name)
 	{
 		TestGame.Start(_server.Url, _dirs[name]);
 		TestGame.WaitFor("Username: " + name);
 		TestGame.Wait(1);
 	}
 
-	static string Do(string command)
+	internal static string Do(string command)
 	{
 		string result = TestGame.Do(command);
 		Assert.Equal("ok", result);
@@ -51,7 +51,7 @@ public class SocialTests
 	}
 
 	/// <summary>Waits for the user's own turn (the replay and the turn cinematic over).</summary>
-	static void MyTurn()
+	internal static void MyTurn()
 	{
 		for (float t = 0f; t < 30f && !(GameModeManager.CurrentGameMode != null && GameModeManager.CurrentGameMode.UserIsPlayer); t += 0.25f)
 		{
@@ -62,7 +62,7 @@ public class SocialTests
 	}
 
 	/// <summary>Darts by name: T20, D16, S5 (inner single), DB (double bull), M (miss); a pause after each.</summary>
-	static void Throw(params string[] darts)
+	internal static void Throw(params string[] darts)
 	{
 		foreach (string d in darts)
 		{
@@ -81,7 +81,7 @@ public class SocialTests
 	}
 
 	/// <summary>Home → social → new game of that mode at the local pub, up to the opponent choice.</summary>
-	static void NewGame(string mode)
+	internal static void NewGame(string mode)
 	{
 		Do("click HomePage PageRequiresOnline SocialHomePage");
 		TestGame.WaitFor("page: SocialHomePage");
@@ -94,7 +94,7 @@ public class SocialTests
 		TestGame.WaitFor("page: SocialCreateGamePage");
 	}
 
-	static void ChallengeByUsername(string mode, string opponent)
+	internal static void ChallengeByUsername(string mode, string opponent)
 	{
 		NewGame(mode);
 		Do("click SocialCreateGamePage FindByUsername_OnClick FindByUsernamePopup");
@@ -108,7 +108,7 @@ public class SocialTests
 	}
 
 	/// <summary>Opens the (only) game under "your turns" on the social page.</summary>
-	static void OpenYourTurn()
+	internal static void OpenYourTurn()
 	{
 		Do("click HomePage PageRequiresOnline SocialHomePage");
 		TestGame.WaitFor("SubHeader:");
@@ -118,7 +118,7 @@ public class SocialTests
 		TestGame.Wait(1);
 	}
 
-	int Balance()
+	internal static int Balance()
 	{
 		return SIS.DBManager.GetFunds("coins");
 	}
