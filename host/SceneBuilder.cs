@@ -245,11 +245,7 @@ public static class SceneBuilder
 		LocalGameSummaryMenuManager summary = Prefabs["LocalGameSummaryPage"].GetComponent<LocalGameSummaryMenuManager>();
 		summary.LegsPicker.NumberOptions = new[] { 1, 3, 5 };
 		summary.SetsPicker.NumberOptions = new[] { 1, 3, 5 };
-		for (int i = 0; i < 4; i++)
-		{
-			GameObject particles = Child(summary.CoinParticles, "CoinParticles_" + i);
-			if (i < 2) particles.AddComponent<ParticleSystem>();
-		}
+		CoinParticles(summary.CoinParticles);
 		// The board highlight's segment pieces are meshes whose colour it pulses.
 		SegHighlight highlight = Prefabs["SegmentHighlight"].GetComponent<SegHighlight>();
 		foreach (GameObject seg in new[] { highlight.BullSeg, highlight.OuterBullSeg, highlight.DoubleSeg, highlight.SingleSeg, highlight.TrebleSeg, highlight.FullSeg })
@@ -287,20 +283,9 @@ public static class SceneBuilder
 		GameObject levelUpParticles = Prefabs["LevelUpPopup"].GetComponent<LevelUpPopupManager>().Particles;
 		Child(levelUpParticles, "BackgroundParticles");
 		Child(levelUpParticles, "CollectParticles").SetActive(false);
-		// The live matchmaking page's coin particles, laid out as the summary page's.
-		LiveMatchmakeMenuManager matchmake = Prefabs["LiveMatchmakePage"].GetComponent<LiveMatchmakeMenuManager>();
-		for (int i = 0; i < 4; i++)
-		{
-			GameObject particles = Child(matchmake.CoinParticles, "CoinParticles_" + i);
-			if (i < 2) particles.AddComponent<ParticleSystem>();
-		}
-		// The turn-based summary page's coin particles, laid out as the summary page's.
-		SocialGameSummaryMenuManager socialSummary = Prefabs["SocialGameSummaryPage"].GetComponent<SocialGameSummaryMenuManager>();
-		for (int i = 0; i < 4; i++)
-		{
-			GameObject particles = Child(socialSummary.CoinParticles, "CoinParticles_" + i);
-			if (i < 2) particles.AddComponent<ParticleSystem>();
-		}
+		// The live matchmaking and turn-based summary pages' coin particles, laid out as the summary page's.
+		CoinParticles(Prefabs["LiveMatchmakePage"].GetComponent<LiveMatchmakeMenuManager>().CoinParticles);
+		CoinParticles(Prefabs["SocialGameSummaryPage"].GetComponent<SocialGameSummaryMenuManager>().CoinParticles);
 		// The recent player popup's friend buttons are Buttons (SocialRecentPlayerPopupManager turns them off while a request runs).
 		SocialRecentPlayerPopupManager recentPlayer = Prefabs["SocialRecentPlayerPopup"].GetComponent<SocialRecentPlayerPopupManager>();
 		recentPlayer.AddFriendButton.AddComponent<Button>();
@@ -332,6 +317,16 @@ public static class SceneBuilder
 		foreach (GameObject root in roots)
 		{
 			root.SetActive(true);
+		}
+	}
+
+	/// <summary>A summary page's coin particles: two emitters, the pot burst, the first-throw marker.</summary>
+	static void CoinParticles(GameObject holder)
+	{
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject particles = Child(holder, "CoinParticles_" + i);
+			if (i < 2) particles.AddComponent<ParticleSystem>();
 		}
 	}
 

@@ -65,11 +65,7 @@ public class SocialMoreTests
 		using (var server = new TestServer())
 		{
 			Accounts(server, "Alice", "Bob");
-			As("Alice");
-			ChallengeByUsername("Game501", "Bob");
-			Throw("T20", "T20", "T20");
-			TestGame.WaitFor("overlay: TurnResultsOverlay");
-			TestGame.Wait(6);
+			AliceOpensWith180("Game501");
 
 			As("Bob");
 			OpenYourTurn();
@@ -124,12 +120,7 @@ public class SocialMoreTests
 		using (var server = new TestServer())
 		{
 			Accounts(server, "Alice", "Bob");
-			As("Alice");
-			ChallengeByUsername("Game501", "Bob");
-			string token = SocialTurnManager.Instance.Token;
-			Throw("T20", "T20", "T20");
-			TestGame.WaitFor("overlay: TurnResultsOverlay");
-			TestGame.Wait(6);
+			string token = AliceOpensWith180("Game501");
 
 			As("Bob");
 			Do("notify {\"text\":\"Alice challenged you\",\"gamedata\":{\"guid\":\"" + token + "\",\"type\":\"new\",\"message\":\"Alice challenged you\"}}");

@@ -167,6 +167,39 @@ public class SocialTests
 		}
 	}
 
+	/// <summary>Alice challenges Bob by username and opens with 180; returns the game's token.</summary>
+	internal static string AliceOpensWith180(string mode)
+	{
+		As("Alice");
+		ChallengeByUsername(mode, "Bob");
+		string token = SocialTurnManager.Instance.Token;
+		Throw("T20", "T20", "T20");
+		TestGame.WaitFor("overlay: TurnResultsOverlay");
+		TestGame.Wait(6);
+		return token;
+	}
+
+	/// <summary>After Alice's 180 in a 301 game: Bob accepts and scores 3, then Alice checks out 121.</summary>
+	static void BobAcceptsThenAliceChecksOut()
+	{
+		As("Bob");
+		OpenYourTurn();
+		Do("click SocialGameSummaryPage AcceptGame_OnClick");
+		TestGame.WaitFor("TurnScore2: 180");
+		MyTurn();
+		Throw("S1", "S1", "S1");
+		TestGame.WaitFor("overlay: TurnResultsOverlay");
+		TestGame.Wait(6);
+
+		As("Alice");
+		TestGame.Wait(6);
+		OpenYourTurn();
+		TestGame.WaitFor("TurnScore2: 3");
+		MyTurn();
+		Throw("T20", "S11", "DB");
+		TestGame.WaitFor("Congratulations!");
+	}
+
 	/// <summary>A 301 game to the end: the winner's prize is credited, the loser watches the checkout and the game closes.</summary>
 	[Fact]
 	public void A301GameEndsWithTheWinnerPaid()
@@ -174,28 +207,9 @@ public class SocialTests
 		using (var server = new TestServer())
 		{
 			Accounts(server, "Alice", "Bob");
-			As("Alice");
-			ChallengeByUsername("Game301", "Bob");
-			Throw("T20", "T20", "T20");
-			TestGame.WaitFor("overlay: TurnResultsOverlay");
-			TestGame.Wait(6);
+			AliceOpensWith180("Game301");
 
-			As("Bob");
-			OpenYourTurn();
-			Do("click SocialGameSummaryPage AcceptGame_OnClick");
-			TestGame.WaitFor("TurnScore2: 180");
-			MyTurn();
-			Throw("S1", "S1", "S1");
-			TestGame.WaitFor("overlay: TurnResultsOverlay");
-			TestGame.Wait(6);
-
-			As("Alice");
-			TestGame.Wait(6);
-			OpenYourTurn();
-			TestGame.WaitFor("TurnScore2: 3");
-			MyTurn();
-			Throw("T20", "S11", "DB");
-			TestGame.WaitFor("Congratulations!");
+			BobAcceptsThenAliceChecksOut();
 			TestGame.Wait(8);
 			Assert.Equal(300, Balance());
 
@@ -235,22 +249,7 @@ public class SocialTests
 			TestGame.WaitFor("overlay: TurnResultsOverlay");
 			TestGame.Wait(6);
 
-			As("Bob");
-			OpenYourTurn();
-			Do("click SocialGameSummaryPage AcceptGame_OnClick");
-			TestGame.WaitFor("TurnScore2: 180");
-			MyTurn();
-			Throw("S1", "S1", "S1");
-			TestGame.WaitFor("overlay: TurnResultsOverlay");
-			TestGame.Wait(6);
-
-			As("Alice");
-			TestGame.Wait(6);
-			OpenYourTurn();
-			TestGame.WaitFor("TurnScore2: 3");
-			MyTurn();
-			Throw("T20", "S11", "DB");
-			TestGame.WaitFor("Congratulations!");
+			BobAcceptsThenAliceChecksOut();
 			TestGame.WaitFor("popup: LevelUpPopup");
 			Assert.True(UserProfile.Instance.GeneralStats.XP > 0);
 			TestGame.Wait(4);
@@ -345,11 +344,7 @@ public class SocialTests
 		using (var server = new TestServer())
 		{
 			Accounts(server, "Alice", "Bob");
-			As("Alice");
-			ChallengeByUsername("Game501", "Bob");
-			Throw("T20", "T20", "T20");
-			TestGame.WaitFor("overlay: TurnResultsOverlay");
-			TestGame.Wait(6);
+			AliceOpensWith180("Game501");
 
 			As("Bob");
 			SIS.DBManager.SetFunds("coins", 50);
@@ -373,12 +368,7 @@ public class SocialTests
 		using (var server = new TestServer())
 		{
 			Accounts(server, "Alice", "Bob");
-			As("Alice");
-			ChallengeByUsername("Game501", "Bob");
-			string token = SocialTurnManager.Instance.Token;
-			Throw("T20", "T20", "T20");
-			TestGame.WaitFor("overlay: TurnResultsOverlay");
-			TestGame.Wait(6);
+			string token = AliceOpensWith180("Game501");
 
 			As("Bob");
 			Do("notify {\"clicked\":true,\"text\":\"Alice challenged you\",\"gamedata\":{\"guid\":\"" + token + "\",\"type\":\"turn\",\"message\":\"Alice challenged you\"}}");
@@ -426,11 +416,7 @@ public class SocialTests
 		using (var server = new TestServer())
 		{
 			Accounts(server, "Alice", "Bob");
-			As("Alice");
-			ChallengeByUsername("Game501", "Bob");
-			Throw("T20", "T20", "T20");
-			TestGame.WaitFor("overlay: TurnResultsOverlay");
-			TestGame.Wait(6);
+			AliceOpensWith180("Game501");
 
 			As("Alice");
 			TestGame.Wait(6);
