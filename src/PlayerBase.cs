@@ -37,6 +37,7 @@ public abstract class PlayerBase : MonoBehaviour {
     protected List<Dart> _darts = new List<Dart>(DartsPerTurn);
     protected int _dartsThrown;
     protected int _matchDartsThrown;
+    private bool _touchStarted;
 
     /// <summary>
     /// Called by the game mode each frame of this player's turn.
@@ -90,20 +91,27 @@ public abstract class PlayerBase : MonoBehaviour {
     }
 
     /// <summary>
-    /// The touch gesture: the button goes down, then is released over the aimed point. Returns
-    /// true on the release, with the board point under it (z is the board plane, 0).
+    /// The touch gesture of this device's user: the button goes down, then is released over the
+    /// aimed point, where a dart is thrown (no scatter). Returns true on that throw, with where it
+    /// started and landed and its speed.
     /// </summary>
-    protected bool GetThrowGesture(ref bool touchStarted, out Vector3 boardPoint) {
-        boardPoint = Vector3.zero;
+    protected bool ThrowFromGesture(out Vector3 start, out Vector3 aim, out float speed) {
+        start = ThrowPosition;
+        aim = Vector3.zero;
+        speed = 0f;
 
+        if (!CanThrow()) {
+            _touchStarted = false;
+            return false;
+        }
         if (Input.GetMouseButtonDown(0)) {
-            touchStarted = true;
+            _touchStarted = true;
             return false;
         }
-        if (!touchStarted || !Input.GetMouseButtonUp(0)) {
+        if (!_touchStarted || !Input.GetMouseButtonUp(0)) {
             return false;
         }
-        touchStarted = false;
+        _touchStarted = false;
 
         Camera cam = Camera.main;
         if (cam == null) { return false; }
@@ -114,7 +122,9 @@ public abstract class PlayerBase : MonoBehaviour {
         screenPoint.z = Mathf.Abs(cam.transform.position.z);
 
         Vector3 worldPoint = cam.ScreenToWorldPoint(screenPoint);
-        boardPoint = new Vector3(worldPoint.x, worldPoint.y, 0f);
+        aim = new Vector3(worldPoint.x, worldPoint.y, 0f);
+        speed = SpeedFor(start, aim);
+        ThrowDart(start, aim, speed);
         return true;
     }
 

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 /// </summary>
 public class RemotePlayer : PlayerBase {
     // Private.
-    private bool _touchStarted;
     private PhotonView _photonView;
 
     // Throws and time-ups received from the other device, played in order during this player's
@@ -46,17 +45,9 @@ public class RemotePlayer : PlayerBase {
             return;
         }
 
-        if (!CanThrow()) {
-            _touchStarted = false;
-            return;
-        }
-
-        Vector3 aim;
-        if (!GetThrowGesture(ref _touchStarted, out aim)) { return; }
-
-        Vector3 start = ThrowPosition;
-        float speed = SpeedFor(start, aim);
-        ThrowDart(start, aim, speed);
+        Vector3 start, aim;
+        float speed;
+        if (!ThrowFromGesture(out start, out aim, out speed)) { return; }
 
         _photonView.RPC("RemoteThrow", PhotonTargets.Others, start, aim, speed);
     }

@@ -8,22 +8,10 @@ using UnityEngine;
 public class UserPlayer : PlayerBase {
     public bool SocialPlayer;
 
-    // Private.
-    private bool _touchStarted;
-
     public override void TurnUpdate() {
-        if (!CanThrow()) {
-            _touchStarted = false;
-            return;
-        }
-
-        Vector3 aim;
-        if (!GetThrowGesture(ref _touchStarted, out aim)) { return; }
-
-        Vector3 start = ThrowPosition;
-        float speed = SpeedFor(start, aim);
-
-        ThrowDart(start, aim, speed);
+        Vector3 start, aim;
+        float speed;
+        if (!ThrowFromGesture(out start, out aim, out speed)) { return; }
 
         // Recorded while the dart flies: the mode may end and submit the turn when it lands.
         if (SocialPlayer) {
