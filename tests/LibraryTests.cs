@@ -56,6 +56,20 @@ public class LibraryTests
 		Assert.Equal(200, DBManager.GetFunds("coins"));
 	}
 
+	/// <summary>Only the test's own call makes billing answer paid: the pack's coins and its bonus (50% by default) are credited.</summary>
+	[Fact]
+	public void APaidCoinPackCreditsItsCoinsWithTheBonus()
+	{
+		StartAtHome();
+		TestGame.Do("click Header OpenOverlay_OnClick CoinsOverlay");
+		TestGame.WaitFor("title: Pile of Coins");
+		TestGame.Do("click pileofcoins Purchase");
+		SIS.IAPManager.CompletePurchaseForTest("com.selrinia.darts2.pileofcoins");
+		TestGame.WaitFor("popup: CoinsPurchasedPopup");
+		Assert.Equal(200 + 750, DBManager.GetFunds("coins"));
+		TestGame.WaitFor("BalanceText: 950");
+	}
+
 	[Fact]
 	public void AUsernameWithAListedBadWordIsRefused()
 	{
