@@ -40,7 +40,7 @@ public class BasicPopupManager : BaseMenuManager
     public override void PageInactive()
     {
         base.PageInactive();
-        MenuManager.Instance.PopupAnimationComplete();
+        MenuManager.Instance.PopupAnimationComplete(GetComponent<RectTransform>());
     }
 
     public override void TransitionIn(bool forward)

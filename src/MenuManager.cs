@@ -576,19 +576,18 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 		}
 	}
 
-	public void PopupAnimationComplete()
+	public void PopupAnimationComplete(RectTransform closedPopup)
 	{
 		//Turn off fade if necessary
-		if (_nextPopup == null)
+		if (_popupBreadcrumb.Count == 0)
 		{
 			OverlayFade.gameObject.SetActive(false);
 		}
 
 		//Destroy the closing overlay
-		Destroy(_currentPopup.gameObject);
-		// Any popup closed before this completes may leave _currentPopup pointing at an object
-		// that is already destroyed.
-		_currentPopup = _nextPopup;
+		Destroy(closedPopup.gameObject);
+		// A popup shown while this one was closing is the top of the breadcrumb, and stays.
+		_currentPopup = (_popupBreadcrumb.Count == 0 ? null : _popupBreadcrumb[_popupBreadcrumb.Count - 1]);
 	}
 
 	public BasicPopupManager GetCurrentPopup()
