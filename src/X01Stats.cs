@@ -54,24 +54,7 @@ public class X01Stats : BaseStats
             return;
         }
 
-        X01Stats xs = JsonConvert.DeserializeObject<X01Stats>(json);
-
-        _wins = xs._wins;
-        _losses = xs._losses;
-        _dartsThrown = xs._dartsThrown;
-        _currentStreak = xs._currentStreak;
-        _bestStreak = xs._bestStreak;
-
-        _dartScore = xs._dartScore;
-        _checkoutsHit = xs._checkoutsHit;
-        _checkoutsAvailable = xs._checkoutsAvailable;
-        _num100s = xs._num100s;
-        _num140s = xs._num140s;
-        _num180s = xs._num180s;
-        _highestCheckout = xs._highestCheckout;
-        _checkouts100Plus = xs._checkouts100Plus;
-        _num301PerfectGames = xs._num301PerfectGames;
-        _num501PerfectGames = xs._num501PerfectGames;
+        Replace(JsonConvert.DeserializeObject<X01Stats>(json));
     }
 
     /// <summary>

@@ -713,6 +713,18 @@ namespace StubServer
             return g;
         }
 
+        /// <summary>FindGame for a game still being played: a finished one is error 9000.</summary>
+        Game FindOpenGame(ApiRequest req, out ApiReply error, object errorResponse = null)
+        {
+            Game g = FindGame(req, out error, errorResponse);
+            if (g != null && g.Over)
+            {
+                error = ApiReply.Fail(ServerApp.ErrorGameOver, "This game is over.", errorResponse);
+                return null;
+            }
+            return g;
+        }
+
         static string Updated(long unix)
         {
             return DateTimeOffset.FromUnixTimeSeconds(unix).UtcDateTime.ToString("d MMM yyyy HH:mm", CultureInfo.InvariantCulture);
@@ -844,14 +856,10 @@ namespace StubServer
         ApiReply GetSocialGameByToken(ApiRequest req)
         {
             ApiReply error;
-            Game g = FindGame(req, out error);
+            Game g = FindOpenGame(req, out error);
             if (g == null)
             {
                 return error;
-            }
-            if (g.Over)
-            {
-                return ApiReply.Fail(ServerApp.ErrorGameOver, "This game is over.");
             }
             if (g.Turn != req.User.Uuid)
             {
@@ -903,14 +911,10 @@ namespace StubServer
         ApiReply AcceptSocialGame(ApiRequest req)
         {
             ApiReply error;
-            Game g = FindGame(req, out error);
+            Game g = FindOpenGame(req, out error);
             if (g == null)
             {
                 return error;
-            }
-            if (g.Over)
-            {
-                return ApiReply.Fail(ServerApp.ErrorGameOver, "This game is over.");
             }
             if (req.User.Uuid == g.Creator)
             {
@@ -925,14 +929,10 @@ namespace StubServer
         ApiReply DeclineSocialGame(ApiRequest req)
         {
             ApiReply error;
-            Game g = FindGame(req, out error);
+            Game g = FindOpenGame(req, out error);
             if (g == null)
             {
                 return error;
-            }
-            if (g.Over)
-            {
-                return ApiReply.Fail(ServerApp.ErrorGameOver, "This game is over.");
             }
             if (req.User.Uuid == g.Creator || g.Accepted)
             {
@@ -963,14 +963,10 @@ namespace StubServer
         {
             ApiReply error;
             JObject none = new JObject { { "coins", 0 } };
-            Game g = FindGame(req, out error, none);
+            Game g = FindOpenGame(req, out error, none);
             if (g == null)
             {
                 return error;
-            }
-            if (g.Over)
-            {
-                return ApiReply.Fail(ServerApp.ErrorGameOver, "This game is over.", none);
             }
             string opp = g.Other(req.User.Uuid);
             bool oppPaid = opp == g.Creator || g.Accepted;
@@ -991,14 +987,10 @@ namespace StubServer
         {
             ApiReply error;
             JObject none = new JObject { { "coins", 0 } };
-            Game g = FindGame(req, out error, none);
+            Game g = FindOpenGame(req, out error, none);
             if (g == null)
             {
                 return error;
-            }
-            if (g.Over)
-            {
-                return ApiReply.Fail(ServerApp.ErrorGameOver, "This game is over.", none);
             }
             string me = req.User.Uuid;
             if (g.Accepted && g.Seats[me].Turns > 0)
@@ -1021,14 +1013,10 @@ namespace StubServer
         {
             ApiReply error;
             JObject none = new JObject { { "coins", 0 } };
-            Game g = FindGame(req, out error, none);
+            Game g = FindOpenGame(req, out error, none);
             if (g == null)
             {
                 return error;
-            }
-            if (g.Over)
-            {
-                return ApiReply.Fail(ServerApp.ErrorGameOver, "This game is over.", none);
             }
             string opp = g.Other(req.User.Uuid);
             if (g.Turn != opp)
